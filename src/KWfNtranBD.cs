@@ -48,14 +48,10 @@ namespace KWfNtranBD
                 else
                     return AMA;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
                 InicializaServer();
-                object AMA = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (AMA == null)
-                    return System.DBNull.Value;
-                else
-                    return AMA;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -247,6 +243,8 @@ namespace KWfNtranBD
 		{
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                (com as IClientChannel).Abort();
             com = new ServiceWrapper<IKWfNtranWCF>(valueA, valueB).Channel;
         }
         private void OnChannelFaulted(Object sender, EventArgs e)
@@ -274,13 +272,13 @@ namespace KWfNtranBD
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException e)
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -469,14 +467,10 @@ namespace KWfNtranBD
                 pDataOUT = MyObject;
                 return i;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
                 InicializaServer();
-                object[] p = (object[])(pDataIN);
-                object[] MyObject;
-                int i = com.EjecutarSQL(p, out MyObject, out pStError);
-                pDataOUT = MyObject;
-                return i;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

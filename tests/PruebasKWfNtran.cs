@@ -202,10 +202,21 @@ namespace KWfNtranBD.Tests
             {
                 Thread.Sleep(1500);
                 int registros;
-                Registros(k, -1, out registros);
+                DataSet datos = Registros(k, -1, out registros);
                 Assert.Equal(3, registros);
+                datos.Tables["EMPLEADOS"].Rows.Add(50L, "Tarde");
+                StringWriter cambios = new StringWriter();
+                datos.GetChanges().WriteXml(cambios, XmlWriteMode.DiffGram);
                 Thread.Sleep(1500);
-                Assert.Single(Consultar(k, "SELECT * FROM USUARIOS WHERE COD_USUA = 'TEMPORAL'"));
+                int errores;
+                object propietario = null;
+                Assert.Contains("por favor ingrese nuevamente", Assert.Throws<COMException>(() => k.AS_ApplyUpdates("EMPLEADOS", cambios.ToString(), -1, out errores, ref propietario)).Message);
+                Assert.Empty(Consultar(k, "SELECT * FROM EMPLEADOS WHERE COD_EMPL = 50"));
+                Thread.Sleep(1500);
+                object filas;
+                string error;
+                Assert.Contains("por favor ingrese nuevamente", Assert.Throws<COMException>(() => k.EjecutarSQL(new object[] { "UPDATE USUARIOS SET CLA_USUA = 'dos' WHERE COD_USUA = 'TEMPORAL'" }, out filas, out error)).Message);
+                Assert.Single(Consultar(k, "SELECT * FROM USUARIOS WHERE COD_USUA = 'TEMPORAL' AND CLA_USUA = 'uno'"));
                 Consultar(k, "UPDATE USUARIOS SET CLA_USUA = 'dos' WHERE COD_USUA = 'TEMPORAL'");
                 Assert.Contains("incorrectos", Assert.Throws<COMException>(() => Registros(t, -1, out registros)).Message);
                 Thread.Sleep(1500);
