@@ -10,7 +10,7 @@ namespace KWfNtranBD
     [GuidAttribute("870EC48E-D6F3-4CC2-A785-C9D1E043BC23"), ComVisibleAttribute(true)]
     public interface IKWfNtran
 	{
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string puerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -24,7 +24,7 @@ namespace KWfNtranBD
     [GuidAttribute("716F98D1-AEDF-48F6-9A3C-9C34AE4E22FA"), ProgId("KWfNtranBD.KWfNtran"), ClassInterface(ClassInterfaceType.AutoDual), ComVisibleAttribute(true)]
     public class KWfNtran : IKWfNtran, Midas.IAppServer, IDisposable
     {
-        IKWfNtranWCF com;string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente"; private object g_data_in; private object g_data_out; private string g_Txterror; private string g_valueA; private string g_valueB;
+        IKWfNtranWCF com;string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente"; private object g_data_in; private object g_data_out; private string g_Txterror; private string g_servidor; private string g_puerto;
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData) 
         {
             try
@@ -234,18 +234,18 @@ namespace KWfNtranBD
 		}
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if(ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
 
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string servidor, string puerto)
 		{
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = servidor;
+            g_puerto = puerto;
             if (com != null)
                 (com as IClientChannel).Abort();
-            com = new ServiceWrapper<IKWfNtranWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKWfNtranWCF>(servidor, puerto).Channel;
         }
         private void OnChannelFaulted(Object sender, EventArgs e)
         {

@@ -6,10 +6,10 @@ namespace KactusDiscovery
     {
         public T Channel;
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string servidor, string puerto)
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            EndpointAddress direccion = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/KWfNtranWCF");
+            EndpointAddress direccion = new EndpointAddress("net.tcp://" + servidor + ":" + puerto + "/KWfNtranWCF");
             Channel = new ChannelFactory<T>(binding, direccion).CreateChannel();
         }
     }
