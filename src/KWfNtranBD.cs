@@ -29,11 +29,11 @@ namespace KWfNtranBD
         {
             try
             {
-                object AMA = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (AMA == null) 
+                object resultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (resultado == null) 
                     return System.DBNull.Value;
                 else
-                    return AMA;
+                    return resultado;
             }
             catch (FaultException ex)
             {
@@ -42,11 +42,11 @@ namespace KWfNtranBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object AMA = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (AMA == null)
+                object resultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (resultado == null)
                     return System.DBNull.Value;
                 else
-                    return AMA;
+                    return resultado;
             }
             catch (TimeoutException ex)
             {
@@ -74,9 +74,9 @@ namespace KWfNtranBD
             }
             try
             {
-                object AMA = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Parameter, ref OwnerData);
+                object resultado = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Parameter, ref OwnerData);
                 Params = "";
-                return AMA;
+                return resultado;
             }
             catch (FaultException ex)
             {
@@ -85,16 +85,16 @@ namespace KWfNtranBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object AMA = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Parameter, ref OwnerData);
+                object resultado = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Parameter, ref OwnerData);
                 Params = "";
-                return AMA;
+                return resultado;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object AMA = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Parameter, ref OwnerData);
+                object resultado = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Parameter, ref OwnerData);
                 Params = "";
-                return AMA;
+                return resultado;
             }
             catch (Exception ex)
             {
@@ -449,10 +449,10 @@ namespace KWfNtranBD
             try
             {
                 object[] p = (object[])(pDataIN);
-                object[] MyObject;
-                int i = com.EjecutarSQL(p, out MyObject, out pStError);
-                pDataOUT = MyObject;
-                return i;
+                object[] resultado_de_la_clase;
+                int valorDeRetornoDeLaFuncion = com.EjecutarSQL(p, out resultado_de_la_clase, out pStError);
+                pDataOUT = resultado_de_la_clase;
+                return valorDeRetornoDeLaFuncion;
             }
             catch (FaultException ex)
             {
@@ -462,10 +462,10 @@ namespace KWfNtranBD
             {
                 InicializaServer();
                 object[] p = (object[])(pDataIN);
-                object[] MyObject;
-                int i = com.EjecutarSQL(p, out MyObject, out pStError);
-                pDataOUT = MyObject;
-                return i;
+                object[] resultado_de_la_clase;
+                int valorDeRetornoDeLaFuncion = com.EjecutarSQL(p, out resultado_de_la_clase, out pStError);
+                pDataOUT = resultado_de_la_clase;
+                return valorDeRetornoDeLaFuncion;
             }
             catch (TimeoutException ex)
             {
