@@ -256,10 +256,9 @@ namespace KWfNtranBD
             try
             {
                 g_data_in = p_data_in;
-                object[] argumentos_de_entrada = (object[])(p_data_in);
                 object[] resultado_de_la_clase;
 
-                int valorDeRetornoDeLaFuncion = com.ProgramLogin(argumentos_de_entrada, out resultado_de_la_clase, out p_txtError);
+                int valorDeRetornoDeLaFuncion = com.ProgramLogin((object[])(p_data_in), out resultado_de_la_clase, out p_txtError);
                 p_data_out = resultado_de_la_clase;
 
                 return valorDeRetornoDeLaFuncion;
@@ -371,10 +370,9 @@ namespace KWfNtranBD
         {
             try
             {
-                object[] argumentos_de_entrada = (object[])(pArrPrograma);
                 object[] resultado_de_la_clase;
 
-                com.BuscarPathProgramaArreglo(argumentos_de_entrada, pStParams, pStTipUsua, pStCodUsua, out resultado_de_la_clase);
+                com.BuscarPathProgramaArreglo((object[])(pArrPrograma), pStParams, pStTipUsua, pStCodUsua, out resultado_de_la_clase);
                 pDataOUT = resultado_de_la_clase;
             }
             catch (FaultException ex)
@@ -398,11 +396,7 @@ namespace KWfNtranBD
         {
             try
             {
-                object[] argumentos_de_entrada = (object[])(pDataIN);
-
-                int valorDeRetornoDeLaFuncion = com.GenerarRMT(argumentos_de_entrada);
-
-                return valorDeRetornoDeLaFuncion;
+                return com.GenerarRMT((object[])(pDataIN));
             }
             catch (FaultException ex)
             {
@@ -448,9 +442,8 @@ namespace KWfNtranBD
         {
             try
             {
-                object[] p = (object[])(pDataIN);
                 object[] resultado_de_la_clase;
-                int valorDeRetornoDeLaFuncion = com.EjecutarSQL(p, out resultado_de_la_clase, out pStError);
+                int valorDeRetornoDeLaFuncion = com.EjecutarSQL((object[])(pDataIN), out resultado_de_la_clase, out pStError);
                 pDataOUT = resultado_de_la_clase;
                 return valorDeRetornoDeLaFuncion;
             }
@@ -461,9 +454,8 @@ namespace KWfNtranBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] p = (object[])(pDataIN);
                 object[] resultado_de_la_clase;
-                int valorDeRetornoDeLaFuncion = com.EjecutarSQL(p, out resultado_de_la_clase, out pStError);
+                int valorDeRetornoDeLaFuncion = com.EjecutarSQL((object[])(pDataIN), out resultado_de_la_clase, out pStError);
                 pDataOUT = resultado_de_la_clase;
                 return valorDeRetornoDeLaFuncion;
             }
